@@ -98,7 +98,7 @@ namespace Elysium.SettingUtility
 
         public SettingUtilityV2(V2.ProductInfo productInfo)
         {
-            SettingUtilImpl.Model.PreferenceSU.SetCompanyAndSeries(((V1.ProductInfo)productInfo)?.Company, ((V1.ProductInfo)productInfo)?.Series);
+            SettingUtilImpl.Model.PreferenceSU.SetCompanyAndSeries(productInfo?.Company, productInfo?.Series);
         }
 
         public int GetInstallDirectory(out string installDir, string appName, string appVersion)
@@ -178,11 +178,11 @@ namespace Elysium.SettingUtility
             scenarioDirs = null;
             
             var result = SettingsManager.ReadScenarioDirectory(out System.Collections.Generic.List<SettingUtilImpl.Model.PreferenceSUData.ScenarioInfo> records, iUser, appName, appVersion);
-            if (result != 0) return result;
+            if (result != SettingUtilImpl.SUSettingsManager.Success) return result;
 
             scenarioDirs = new System.Collections.Generic.List<V2.ScenarioInfo>();
             scenarioDirs.AddRange(records.Select(v => new V2.ScenarioInfo() {Label = v.Label, Path = v.Path}));
-            return 0;
+            return SettingUtilImpl.SUSettingsManager.Success;
         }
 
         public int WriteScenarioDirectory(System.Collections.Generic.List<V2.ScenarioInfo> scenarioDirs, int iUser, string appName,
@@ -193,9 +193,7 @@ namespace Elysium.SettingUtility
             records.AddRange(scenarioDirs.Select(v =>
                 new SettingUtilImpl.Model.PreferenceSUData.ScenarioInfo(v.Path, v.Label)));
             
-            var result = SettingsManager.WriteScenarioDirectory(records, iUser, appName, appVersion);
-            if (result != 0) return result;
-            return 0;
+            return SettingsManager.WriteScenarioDirectory(records, iUser, appName, appVersion);
         }
     }
 }
