@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 
 namespace Elysium.SettingUtility {
-    internal class LoadImpl<Type> where Type : class {
+    internal class LoadImpl<TInterface> where TInterface : class {
         string _typeName;
 
         public string TypeName {
@@ -14,16 +14,15 @@ namespace Elysium.SettingUtility {
             _typeName = typeName;
         }
 
-        public Type Load(string directory, Common.IProductInfo productInfo) {
+        public TInterface Load(string directory, Common.IProductInfo productInfo) {
             var filePath = Path.Combine(String.IsNullOrEmpty(directory) ? PathResolver.Directory : directory, Loader.DllFileName);
             if (!File.Exists(filePath)) {
                 return null;
             }
 
             var type = Assembly.LoadFrom(filePath).GetType(TypeName);
-            var args = new object[] { productInfo };
             try {
-                return (Type)Activator.CreateInstance(type, args);
+                return (TInterface)Activator.CreateInstance(type, new object[] { productInfo });
             } catch {
                 return null;
             }

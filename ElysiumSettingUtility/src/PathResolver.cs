@@ -18,11 +18,11 @@ namespace Elysium.SettingUtility {
 
         public static string Directory {
             get {
-                var value1 = GetEnvironmentVariable(EnvironmentVariableName);
-                if (!String.IsNullOrEmpty(value1)) return value1;
+                var environmentValue = GetEnvironmentVariable(EnvironmentVariableName);
+                if (!String.IsNullOrEmpty(environmentValue)) return environmentValue;
 
-                var value2 = GetRegistryValue(RegistryPath, RegistryValueName);
-                if (!String.IsNullOrEmpty(value2)) return Path.Combine(value2, "Setting Utility");
+                var registryValue = GetRegistryValue(RegistryPath, RegistryValueName);
+                if (!String.IsNullOrEmpty(registryValue)) return Path.Combine(registryValue, "Setting Utility");
 
                 return DefaultPath;
             }

@@ -16,7 +16,7 @@ namespace Elysium.SettingUtility {
         }
 
         public static ISettingUtility Load(string directory, ProductInfo productInfo) {
-            return new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtility")?.Load(directory, productInfo);
+            return new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtility").Load(directory, productInfo);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace Elysium.SettingUtility {
     public static partial class V2 {
         public class ProductInfo : V1.ProductInfo { }
@@ -18,7 +16,7 @@ namespace Elysium.SettingUtility {
         }
 
         public static ISettingUtility Load(string directory, ProductInfo productInfo) {
-            return new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtilityV2")?.Load(directory, productInfo);
+            return new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtilityV2").Load(directory, productInfo);
         }
     }
 }
