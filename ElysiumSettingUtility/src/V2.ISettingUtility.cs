@@ -12,16 +12,16 @@ namespace Elysium.SettingUtility {
 
             int ReadSettings(string key, out string value, int iUser, string appName, string appVersion);
             int ReadAllCadSettings(out List<Tuple<string, string, string, string>> records, int iUser, string appName, string appVersion);
-            int ReadCadId(out List<string> cadIds, int iUser, string sAppName, string appVersion);
+            int ReadCadId(out List<string> cadIds, int iUser, string appName, string appVersion);
             int ReadTranslationSettings(string cadId, string key, out string value, int iUser, string appName, string appVersion);
 
             int GetInstallDirectory(out string installDir, string appName, string appVersion);
-            int GetSettingsDirectory(out string settingsDir, int iUser, string appNname, string appVersion);
+            int GetSettingsDirectory(out string settingsDir, int iUser, string appName, string appVersion);
             int ClearSettings(int iUser, string appName, string appVersion);
 
             int GetInstallVersions(out List<string> versions, string appName);
-            int ReadScenarioDirectory(out List<ScenarioInfo> scenarios, int iUser, string appNname, string appVersion);
-            int WriteScenarioDirectory(List<ScenarioInfo> scenarios, int iUser, string appNname, string appVersion);
+            int ReadScenarioDirectory(out List<ScenarioInfo> scenarios, int iUser, string appName, string appVersion);
+            int WriteScenarioDirectory(List<ScenarioInfo> scenarios, int iUser, string appName, string appVersion);
         }
     }
 }
